@@ -27,6 +27,7 @@ namespace CydeZo.Web.UI.WebControls
 		//=============================================================
 		private bool _IsContextMenu ;
 		private string _ContextControlID;
+		private System.Text.StringBuilder KeyShortCallNames = new System.Text.StringBuilder();
 
 
 		//=============================================================
@@ -194,7 +195,7 @@ namespace CydeZo.Web.UI.WebControls
 				MenuTable.CellPadding= 0 ;
 				MenuTable.CellSpacing = 1 ;
 				MenuTable.CssClass ="MSMenu";
-				MenuTable.Attributes.Add("style",CydeZoWebControl.GetTableStyle(this.Width,this.Style));
+				MenuTable.Attributes.Add("style",CydeZoWebControl.GetControlStyle(this.Width,this.Style));
 				MenuTable.Attributes.Add("menuID" , tempGroupID );
                 MenuTable.Attributes.Add("onmousemove" ,
                                         @"MSMenu_checkMenuObject('" + tempGroupID +"')");
@@ -229,7 +230,7 @@ namespace CydeZo.Web.UI.WebControls
 
 						//计算菜单条目行、列、计数器的加1计数
 						this.MenuItemCounter ++;
-						if ( temp.HasSubItems & temp.Disable == false )//如果菜单条目包含子条目
+						if ( temp.HaveSubMenu & temp.Disable == false )//如果菜单条目包含子条目
 						{
 							//绑定并组织菜单项单条目对应列的相关属性
 							//onmouseover

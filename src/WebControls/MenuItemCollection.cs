@@ -36,7 +36,7 @@ namespace CydeZo.Web.UI.WebControls
 			//窗体中可以调用，将菜单加到工具栏下。 
 			else if (this._MenuItemCollection_Parent is ToolBar)
 			{
-				((ToolBar)_MenuItemCollection_Parent).AddMainMenu(value);
+				((ToolBar)_MenuItemCollection_Parent).parseItem(value);
 				return base.List.Add(value);
 			}
 			else
@@ -77,7 +77,7 @@ namespace CydeZo.Web.UI.WebControls
 			}
 			if(this._MenuItemCollection_Parent is ToolBar)
 			{
-				((ToolBar)_MenuItemCollection_Parent).AddMainMenu(value);
+				((ToolBar)_MenuItemCollection_Parent).parseItem(value);
 				base.List.Insert(index,value);
 				return;
 			}

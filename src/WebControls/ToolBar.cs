@@ -51,7 +51,7 @@ namespace CydeZo.Web.UI.WebControls
         protected string ExtName;
         private MenuItem _CurItem;
         private MenuItemCollection _Items;
-        internal StringBuilder _keyShortScript;
+        internal StringBuilder _strKeyScripts;
         /// <summary>
         /// 菜单项单击事件代理
         /// </summary>
@@ -83,7 +83,7 @@ namespace CydeZo.Web.UI.WebControls
             MenuIconCounter = 0;
             MenuItemCounter = 0;
             MenuGroupCounter = 0;
-            _keyShortScript = new StringBuilder(); 
+            _strKeyScripts = new StringBuilder(); 
         }
 
         /// <summary>
@@ -247,7 +247,7 @@ namespace CydeZo.Web.UI.WebControls
                 //样式赋予
                 ItemMenu.CssClass = "menuItem";
                 //表单的样式赋予
-                ItemMenu.Attributes.Add("style", CydeZoWebControl.GetStyleString(Width, base.Style));
+                ItemMenu.Attributes.Add("style", CydeZoWebControl.GetControlStyle(Width, base.Style));
                 //表单元素标识
                 ItemMenu.Attributes.Add("ClientId", GroudID);
                 //自定义按钮行为
@@ -436,7 +436,7 @@ namespace CydeZo.Web.UI.WebControls
                 MenuIconCounter++;
             }
             //如果有子菜单并且未被禁用
-            if (CurrentItem.HasSubItems & !CurrentItem.Disable)
+            if (CurrentItem.HaveSubMenu & !CurrentItem.Disable)
             {
                 //为前面的小三角单元格赋值一个图标的标识                
                 MenuArrow.Text = "<img src='" + ImagePath + "submenu.gif'>";                
@@ -456,7 +456,7 @@ namespace CydeZo.Web.UI.WebControls
             {
                 MenuHotKey.Visible = true;
                 MenuHotKey.Text = CurrentItem.KeyboardShortCut;
-                CurrentItem.createToolBarMenuItemScript(ItemTableID);
+                CurrentItem.GetKeyScript(ItemTableID);
                 if (CurrentItem.Url == String.Empty)
                     ItemsTable.Attributes.Add("postback", Page.GetPostBackClientEvent(this, CurrentItem.ID));
                 else
@@ -476,10 +476,10 @@ namespace CydeZo.Web.UI.WebControls
         /// <param name="CurrentItem"></param>
         internal void parseItem(MenuItem CurrentItem)
         {
-            CurrentItem.OwnerToolBar = this;
+            CurrentItem._refParent = this;
             foreach (MenuItem SubItem in CurrentItem.SubItems)
             {
-                CurrentItem.parseItem(SubItem);
+                CurrentItem.AddSubMenu(SubItem);
             }
         }
         /// <summary>
@@ -539,7 +539,7 @@ namespace CydeZo.Web.UI.WebControls
                 MenuIcon.Text = "<img id='" + ImageID + "' src='" + ImagePath + CurrentItem.LeftIcon + ExtName + "' alt=" + CurrentItem.ToolTip + " border='0'>";
                 MenuIconCounter = MenuIconCounter + 1;
             }
-            if (CurrentItem.HasSubItems & !CurrentItem.Disable)
+            if (CurrentItem.HaveSubMenu & !CurrentItem.Disable)
             {
                 MenuIcon.Attributes.Add("onclick", "javascript:;");
                 MenuArrow.Attributes.Add("class", "menuArrow");
@@ -558,7 +558,7 @@ namespace CydeZo.Web.UI.WebControls
             }
             else
             {
-                CurrentItem.createToolBarMenuItemScript(ItemTableID);
+                CurrentItem.GetKeyScript(ItemTableID);
                 if (CurrentItem.Url == String.Empty)  
                     ItemsTable.Attributes.Add("postback", Page.GetPostBackClientEvent(this, CurrentItem.ID));
                 else
@@ -576,12 +576,12 @@ namespace CydeZo.Web.UI.WebControls
 
         protected internal virtual void CreateKeyShortScript(HtmlTextWriter pOutPut)
         {
-            if (_keyShortScript.Length > 0)
+            if (_strKeyScripts.Length > 0)
             {
                 char[] endPat = new Char[1];
                 endPat[0] = ',';
                 pOutPut.Write(String.Intern("<script language='javascript'>\n"));
-                pOutPut.Write(String.Intern("var keyShorts = {") + _keyShortScript.ToString().TrimEnd(endPat) + "}\n");
+                pOutPut.Write(String.Intern("var keyShorts = {") + _strKeyScripts.ToString().TrimEnd(endPat) + "}\n");
                 pOutPut.Write(String.Intern("</script>\n"));
 
                 if (!Page.IsStartupScriptRegistered(String.Intern("toolbarkey")))

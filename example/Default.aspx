@@ -34,7 +34,7 @@
 		<cz:MenuItem ID="refresh" Label="Refresh" KeyboardShortCut="MSPALT,MSPSHIFT,F5"/>
 	</cz:ToolBar>
 	<br style="clear:both"/>
-	<cz:MSMenu id="DataMenu" runat="server" OnMenuItemClick="Menu_Click"/>
+	<div style="height:24px"><cz:MSMenu id="DataMenu" runat="server" OnMenuItemClick="Menu_Click"/></div>
 	<br style="clear:both"/>
 	<div id="area" style="width:300px;height:80px;border:1px solid gray">Right-click here</div>
 	<cz:MSMenu id="PopMenu" runat="server" IsContextMenu="true" ContextControlID="area" ImagePath="default" Width="120px" OnMenuItemClick="Menu_Click">

@@ -293,6 +293,7 @@ namespace CydeZo.Web.UI.WebControls
 		{
 			//声明初始化
 			int i; 
+			this.RenderClientFiles(pOutPut);
 			pOutPut.Write("<div style=\"display:; visibility:hidden; position:absolute\"></div>\r\n");
 			pOutPut.Write(@"<script language='javascript'>");
 			pOutPut.Write(@"function __doPostBackMSMenu(eventTarget,eventArgument){");
@@ -303,7 +304,7 @@ namespace CydeZo.Web.UI.WebControls
 			pOutPut.Write(@"theForm.submit();");
 			pOutPut.Write(@"}");
 			pOutPut.Write(@"</script>");
-			pOutPut.Write(@"<div>");
+			pOutPut.Write(@"<div id='" + this.ClientID + @"'>");
 			if (this.IsContextMenu)
 			{
 				pOutPut.Write(@"<div id ='CurrentLabelPATH'  name='" + this.UniqueID + @"' "
@@ -329,6 +330,7 @@ namespace CydeZo.Web.UI.WebControls
 			pOutPut.Write(@"{");
 			pOutPut.Write(@"window.postbackflag = false;");
 			pOutPut.Write(@"}</script>");
+			pOutPut.Write(@"<script language='javascript' src='Design/WebControls/ToolBar/js/toolbarmenu2.js'></script>");
 		}
 		#endregion
 

@@ -249,7 +249,7 @@ namespace CydeZo.Web.UI.WebControls
                 //表单的样式赋予
                 ItemMenu.Attributes.Add("style", CydeZoWebControl.GetControlStyle(Width, base.Style));
                 //表单元素标识
-                ItemMenu.Attributes.Add("ClientId", GroudID);
+                ItemMenu.Attributes.Add("id", GroudID);
                 //自定义按钮行为
                 ItemMenu.Attributes.Add("onclick", "javascript:ToolBar_DoClick(this," + GroudID + ");");
                 //菜单中的一行
@@ -590,11 +590,18 @@ namespace CydeZo.Web.UI.WebControls
                 }
             }
         }
-        protected override void Render(System.Web.UI.HtmlTextWriter pOutPut)
+        /// <summary>
+        /// 引入菜单用到的客户端脚本和样式
+        /// </summary>
+        protected void RenderClientFiles(System.Web.UI.HtmlTextWriter pOutPut)
         {
             pOutPut.Write("<script language='javascript' src='Design/WebControls/ToolBar/js/toolbar.js'></script>");
             pOutPut.Write("<script language='javascript' src='Design/WebControls/ToolBar/js/toolbarmenu.js'></script>");
             pOutPut.Write("<style>@import url(Design/WebControls/ToolBar/CSS/toolbar.css);</style>");
+        }
+        protected override void Render(System.Web.UI.HtmlTextWriter pOutPut)
+        {
+            RenderClientFiles(pOutPut);
             pOutPut.Write("<div id='" + UniqueID + "'>");
 
             //创建菜单

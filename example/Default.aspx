@@ -16,7 +16,7 @@
 	}
 </script>
 <html>
-<head><title>CydeZo.Web.UI example</title></head>
+<head><title>CydeZo.Web.UI example</title><link rel="icon" href="data:,"/></head>
 <body>
 <form id="Form1" runat="server">
 	<cz:ToolBar id="Bar" runat="server" ImagePath="default" Width="600px" OnMenuItemClick="Menu_Click">
@@ -40,7 +40,7 @@
 	<cz:MSMenu id="PopMenu" runat="server" IsContextMenu="true" ContextControlID="area" ImagePath="default" Width="120px" OnMenuItemClick="Menu_Click">
 		<cz:MenuItem ID="cut" Label="Cut"/>
 		<cz:MenuItem ID="line" Label="|"/>
-		<cz:MenuItem ID="paste2" Label="Paste"/>
+		<cz:MenuItem ID="paste2" Label="Paste" KeyboardShortCut="F13"/>
 	</cz:MSMenu>
 	<p>Clicked: <asp:Label id="Clicked" runat="server"/></p>
 </form>

@@ -152,6 +152,8 @@ public class ControlTests
         menu.DataSource = Doc("Width='400px'");
         menu.DataBind();
         string html = Render(menu);
+        Assert.Contains("src='Design/WebControls/ToolBar/js/toolbarmenu.js'", html);
+        Assert.Contains("<div id='m'>", html);
         Assert.Contains(">File</td>", html);
         Assert.Contains("MSMenu_loadGroup(&#39;m_MSMenu_0&#39;,&#39;m&#39;,1,MSMenu_mOwner().item)", html);
         Assert.Contains("onclick=\"__doPostBack(&#39;m&#39;,&#39;help&#39;)\"", html);
@@ -178,5 +180,29 @@ public class ControlTests
         inPlace.IsContextMenu = true;
         inPlace.Items.Add(Item("x", "X"));
         Assert.DoesNotContain("controlid=", Render(inPlace));
+    }
+
+    [Fact]
+    public void KeyboardShortCutWritesACheckThatClicksTheItem()
+    {
+        var bar = OnPage(new ToolBar());
+        var refresh = Item("refresh", "Refresh");
+        refresh.KeyboardShortCut = "MSPALT,MSPSHIFT,F5";
+        bar.Items.Add(refresh);
+        Assert.Contains("(window.keyShorts = window.keyShorts || []).push(function(e){if(e.keyCode==116&&e.altKey==true&&e.shiftKey==true&&e.ctrlKey==false)"
+            + "{ToolBarMenuItem_click(document.getElementById('m_Cells0'));return false;}});", Render(bar));
+
+        var menu = OnPage(new MSMenu());
+        menu.DataSource = Doc("");
+        menu.DataBind();
+        string html = Render(menu);
+        Assert.Contains("function execCall_m(e){if(e.keyCode==79&&e.altKey==false&&e.shiftKey==false&&e.ctrlKey==true)"
+            + "{ToolBarMenuItem_click(document.getElementById('m_Cells1'));return false;}}document.onkeydown = execCall_m;", html);
+
+        var refused = OnPage(new ToolBar());
+        var f13 = Item("f13", "F13");
+        f13.KeyboardShortCut = "F13";
+        refused.Items.Add(f13);
+        Assert.DoesNotContain("keyShorts", Render(refused));
     }
 }

@@ -50,6 +50,15 @@ const base = process.argv[2];
   await page.mouse.click(area.x + 40, area.y + 30, { button: 'right' });
   await postsBack(() => page.click('text=Cut'), 'cut: Cut');
 
+  // 快捷键：工具栏与 MSMenu 的项如同被点击；其他键与被拒的 F13 无作用
+  await postsBack(() => page.keyboard.press('Alt+Shift+F5'), 'refresh: Refresh');
+  await postsBack(() => page.keyboard.press('Control+O'), 'open: Open');
+  assert(!(await page.content()).includes('e.keyCode==124'));
+  for (const key of ['o', 'Alt+F5', 'Control+Shift+O'])
+    await page.keyboard.press(key);
+  await page.waitForTimeout(500);
+  assert.strictEqual(await clicked(), 'open: Open');
+
   // Url 项转到其网址
   await Promise.all([page.waitForNavigation(), page.click('text=Home')]);
   assert(page.url().endsWith('Default.aspx?from=home'));

@@ -27,7 +27,6 @@ namespace CydeZo.Web.UI.WebControls
 		//=============================================================
 		private bool _IsContextMenu ;
 		private string _ContextControlID;
-		private System.Text.StringBuilder KeyShortCallNames = new System.Text.StringBuilder();
 
 
 		//=============================================================
@@ -364,6 +363,14 @@ namespace CydeZo.Web.UI.WebControls
 
 
         /// <summary>
+        /// the name of the function that checks this menu's shortcut keys, empty when it has none
+        /// </summary>
+        private string KeyShortCallNames
+        {
+            get { return _strKeyScripts.Length > 0 ? this.ClientID : string.Empty; }
+        }
+
+        /// <summary>
         /// create the client script for the shortcut keys
         /// </summary>
         /// <param name="pOutPut">HtmlTextWriter</param>
@@ -374,6 +381,7 @@ namespace CydeZo.Web.UI.WebControls
                 char[] TrimChars = new char[]{','};//temp variable
 
                 pOutPut.Write("<script language='JavaScript' for='window'>");
+                pOutPut.Write("function execCall_" + KeyShortCallNames + "(e){" + _strKeyScripts.ToString() + "}");
                 pOutPut.Write("document.onkeydown = execCall_" + KeyShortCallNames.ToString().TrimEnd(TrimChars) + ";");
                 pOutPut.Write("</script>");
                 if (!this.Page.IsStartupScriptRegistered("KeyDown"))

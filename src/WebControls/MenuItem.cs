@@ -266,7 +266,7 @@ namespace CydeZo.Web.UI.WebControls
 			// Add 
 			_refParent._strKeyScripts.Append("){");
 			// Add Function Content
- 			_refParent._strKeyScripts.Append("document.all.MSManager_"+strClientID+".ExecuteAsTopMenuClick();");
+ 			_refParent._strKeyScripts.Append("ToolBarMenuItem_click(document.getElementById('"+strClientID+"'));");
 			_refParent._strKeyScripts.Append("return false;");
 			// Add Function end
 			_refParent._strKeyScripts.Append("}");

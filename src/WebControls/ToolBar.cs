@@ -581,7 +581,7 @@ namespace CydeZo.Web.UI.WebControls
                 char[] endPat = new Char[1];
                 endPat[0] = ',';
                 pOutPut.Write(String.Intern("<script language='javascript'>\n"));
-                pOutPut.Write(String.Intern("var keyShorts = {") + _strKeyScripts.ToString().TrimEnd(endPat) + "}\n");
+                pOutPut.Write(String.Intern("(window.keyShorts = window.keyShorts || []).push(function(e){") + _strKeyScripts.ToString().TrimEnd(endPat) + "});\n");
                 pOutPut.Write(String.Intern("</script>\n"));
 
                 if (!Page.IsStartupScriptRegistered(String.Intern("toolbarkey")))

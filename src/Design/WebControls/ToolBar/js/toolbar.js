@@ -18,12 +18,9 @@ function ToolBarMenuItem_click(item)
 		window.location.href = href;
 }
 
-// 点击工具栏：点在下拉菜单的所属项以外时，关闭打开的下拉菜单
+// 点击工具栏：点在下拉菜单以外时已由 toolbarmenu2.js 的 mousedown 关闭下拉菜单，此处无需再做
 function ToolBar_DoClick(toolbar, group)
 {
-	var open = ToolBar_lists[0];
-	if (open && !open.item.contains(window.event.target))
-		ToolBar_closeLists(0);
 }
 
 // Internet Explorer 的 fireEvent

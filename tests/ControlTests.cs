@@ -66,6 +66,9 @@ public class ControlTests
         Assert.Contains("src='Design/WebControls/ToolBar/images/save.gif'", html);
         Assert.Contains("Design/WebControls/ToolBar/images/nav_separator.gif", html);
         Assert.Contains("id=\"m_MenuList1\"", html);
+        Assert.Contains("ToolBar_DoClick(this,&#39;m_Group0&#39;)", html);
+        Assert.Contains("ToolBarMenu_mouseout(&#39;m_MenuList1&#39;)", html);
+        Assert.Contains("ToolBarMenuItem_mouseout(&#39;m_Cells1&#39;,&#39;m_Group0&#39;,&#39;m&#39;,1)", html);
         Assert.Contains("__doPostBack(&#39;m&#39;,&#39;save&#39;)", html);
         Assert.Contains("__doPostBack(&#39;m&#39;,&#39;copy&#39;)", html);
         Assert.Contains("class=\"menuItemDisable\"", html);
@@ -96,6 +99,11 @@ public class ControlTests
         Assert.Equal("Report1", fromFile.Items[0].SubItems[1].SubItems[0].Label);
 
         Assert.Throws<ArgumentException>(() => bar.DataSource = 42);
+    }
+
+    static int Count(string html, string tag)
+    {
+        return html.Split(new[] { tag }, StringSplitOptions.None).Length - 1;
     }
 
     static string[] Ids(MenuItemCollection items)
@@ -175,6 +183,8 @@ public class ControlTests
         Assert.Contains("onmousedown=\"MSMenu_CheckPostBackEvent(event,this);\"", html);
         Assert.Contains("__doPostBack(&#39;m&#39;,&#39;help&#39;)", html);
         Assert.Contains("Design/WebControls/ToolBar/blue/", menu.ImagePath);
+        Assert.Equal(Count(html, "<div"), Count(html, "</div>"));
+        Assert.Equal(Count(html, "<table"), Count(html, "</table>"));
 
         var inPlace = OnPage(new MSMenu());
         inPlace.IsContextMenu = true;

@@ -147,9 +147,10 @@ namespace CydeZo.Web.UI.WebControls
 						//如果label是 "|"，则发出分界线的ui
 						if (this.Items[k].Label == @"|" )
 						{
-							MenuItemCell.Text = "<td height='3'valign='middle'>" +
-								"<img src='" + this.ImagePath + 
-								"line.gif' width='100%' border='0' height='1' /></td>";
+							MenuItemCell.Height = Unit.Pixel(3);
+							MenuItemCell.VerticalAlign = VerticalAlign.Middle;
+							MenuItemCell.Text = "<img src='" + this.ImagePath + 
+								"line.gif' width='100%' border='0' height='1' />";
 						}
 						else
 						{
@@ -161,10 +162,6 @@ namespace CydeZo.Web.UI.WebControls
 						MenuItemCell.Dispose();
 					}
 				}
-				//创建菜单类内容尾
-				Literal StaticMenu = new Literal() ;
-				StaticMenu.Text = "</table></div>";
-				this.Controls.Add(StaticMenu) ;
 			}
 		}
 		#endregion

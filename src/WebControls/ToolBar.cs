@@ -151,6 +151,7 @@ namespace CydeZo.Web.UI.WebControls
 
         protected override void OnDataBinding(EventArgs e)
         {
+            base.OnDataBinding(e);
             XmlDocument configData = new XmlDocument();
             configData.XmlResolver = null;
             if ((DataSource is string))
@@ -251,7 +252,7 @@ namespace CydeZo.Web.UI.WebControls
                 //表单元素标识
                 ItemMenu.Attributes.Add("id", GroudID);
                 //自定义按钮行为
-                ItemMenu.Attributes.Add("onclick", "javascript:ToolBar_DoClick(this," + GroudID + ");");
+                ItemMenu.Attributes.Add("onclick", "javascript:ToolBar_DoClick(this,'" + GroudID + "');");
                 //菜单中的一行
                 TableRow ImageMenu = new TableRow();
                 ImageMenu.CssClass = "menuImage";
@@ -333,8 +334,8 @@ namespace CydeZo.Web.UI.WebControls
             objectMenu.CellPadding = 0;
             objectMenu.CellSpacing = 1;      
             //菜单项自定义属性
-            objectMenu.Attributes.Add("onmouseout", "javascript:ToolBarMenu_mouseout(" + GroupID + ");");
-            objectMenu.Attributes.Add("onmouseover", "javascript:ToolBarMenu_mouseover(" + GroupID + ",'" + ParentItemCode + "','" + ParentGroupCode + "');");
+            objectMenu.Attributes.Add("onmouseout", "javascript:ToolBarMenu_mouseout('" + GroupID + "');");
+            objectMenu.Attributes.Add("onmouseover", "javascript:ToolBarMenu_mouseover('" + GroupID + "','" + ParentItemCode + "','" + ParentGroupCode + "');");
             //进入循环
             for (int i = 0; i < CurrentItem.SubItems.Count; i++)
             {
@@ -442,8 +443,8 @@ namespace CydeZo.Web.UI.WebControls
                 MenuArrow.Text = "<img src='" + ImagePath + "submenu.gif'>";                
 
                 //为表设置自定义属性,包括标识、样式——当CSS文件改变时该样式也随改变
-                ItemsTable.Attributes.Add("onmouseover", "javascript:toggle('" + ItemTableID + "','" + OverClass + "','" + ImageID + "','" + LefticonoverPath + "');ToolBarMenuItem_mouseover('" + ItemTableID + "'," + this.ClientID + "," + (MenuGroupCounter + 1) + ");");
-                ItemsTable.Attributes.Add("onmouseout", "javascript:toggle('" + ItemTableID + "','" + CssClass + "','" + ImageID + "','" + LefticonPath + "','" + OverClass + "');ToolBarMenuItem_mouseout('" + ItemTableID + "'," + ParentGroupID + "," + this.ClientID + "," + (MenuGroupCounter + 1) + ");");
+                ItemsTable.Attributes.Add("onmouseover", "javascript:toggle('" + ItemTableID + "','" + OverClass + "','" + ImageID + "','" + LefticonoverPath + "');ToolBarMenuItem_mouseover('" + ItemTableID + "','" + this.ClientID + "'," + (MenuGroupCounter + 1) + ");");
+                ItemsTable.Attributes.Add("onmouseout", "javascript:toggle('" + ItemTableID + "','" + CssClass + "','" + ImageID + "','" + LefticonPath + "','" + OverClass + "');ToolBarMenuItem_mouseout('" + ItemTableID + "','" + ParentGroupID + "','" + this.ClientID + "'," + (MenuGroupCounter + 1) + ");");
                 //生成菜单组
                 BuildGroupMenuHtml(CurrentItem, ParentGroupID, ItemTableID);
 
@@ -536,7 +537,7 @@ namespace CydeZo.Web.UI.WebControls
 
                 LefticonPath = ImagePath + CurrentItem.LeftIcon + ExtName;
                 LefticonoverPath = ImagePath + CurrentItem.LeftIconOver + ExtName;
-                MenuIcon.Text = "<img id='" + ImageID + "' src='" + ImagePath + CurrentItem.LeftIcon + ExtName + "' alt=" + CurrentItem.ToolTip + " border='0'>";
+                MenuIcon.Text = "<img id='" + ImageID + "' src='" + ImagePath + CurrentItem.LeftIcon + ExtName + "' alt='" + CurrentItem.ToolTip + "' border='0'>";
                 MenuIconCounter = MenuIconCounter + 1;
             }
             if (CurrentItem.HaveSubMenu & !CurrentItem.Disable)
@@ -546,9 +547,9 @@ namespace CydeZo.Web.UI.WebControls
                 MenuArrow.Text = "<img src='" + ImagePath + "submenu.gif'>";
                 MenuRow.Cells.Add(MenuArrow);
 
-                ItemsTable.Attributes.Add("onmouseout", "javascript:toggle('" + ItemTableID + "','" + CurrentClass + "','" + ImageID + "','" + LefticonPath + "','" + LefticonoverPath + "');ToolBarMenuItem_mouseout('" + ItemTableID + "'," + ParentGroupID + "," + this.ClientID + "," + (MenuGroupCounter + 1) + ");");
+                ItemsTable.Attributes.Add("onmouseout", "javascript:toggle('" + ItemTableID + "','" + CurrentClass + "','" + ImageID + "','" + LefticonPath + "','" + LefticonoverPath + "');ToolBarMenuItem_mouseout('" + ItemTableID + "','" + ParentGroupID + "','" + this.ClientID + "'," + (MenuGroupCounter + 1) + ");");
                 ItemsTable.Attributes.Add("onmouseover", "javascript:toggle('" + ItemTableID + "','" + OverClass + "','" + ImageID + "','" + LefticonoverPath + "');");
-                ItemsTable.Attributes.Add("onclick", "javascript:ToolBarMenuItem_mouseover('" + ItemTableID + "','" + ItemTableID + "'," + this.ClientID + "," + (MenuGroupCounter + 1) + ");");
+                ItemsTable.Attributes.Add("onclick", "javascript:ToolBarMenuItem_mouseover('" + ItemTableID + "','" + ItemTableID + "','" + this.ClientID + "'," + (MenuGroupCounter + 1) + ");");
                 BuildGroupMenuHtml(CurrentItem, ParentGroupID, ItemTableID);
 
             }

@@ -50,7 +50,7 @@ namespace CydeZo.Web.UI.Design.WebControls
 			StringWriter stringWriter = new StringWriter();
 			HtmlTextWriter htmlTextWriter = new HtmlTextWriter(stringWriter);
 			HtmlGenericControl webControl = new HtmlGenericControl("div");
-			webControl.Attributes.Add("style","BORDER-RIGHT: lightgrey 2px solid; BORDER-TOP: lightgrey 2px solid; BORDER-LEFT: lightgrey 2px solid; WIDTH:"+DesignMSMenu.Width.ToString()+"px; BORDER-BOTTOM: lightgrey 2px solid; HEIGHT: 25PX; BACKGROUND-COLOR: #f5f5f7");
+			webControl.Attributes.Add("style","BORDER-RIGHT: lightgrey 2px solid; BORDER-TOP: lightgrey 2px solid; BORDER-LEFT: lightgrey 2px solid; WIDTH:"+DesignMSMenu.Width.ToString()+"; BORDER-BOTTOM: lightgrey 2px solid; HEIGHT: 25PX; BACKGROUND-COLOR: #f5f5f7");
 			webControl.InnerHtml="Menu" ;
 			webControl.RenderControl(htmlTextWriter);
 			return stringWriter.ToString();

@@ -42,7 +42,7 @@ function ToolBarMenuItem_mouseover(itemId, anchorId, toolbar, group)
 		group = toolbar;
 		toolbar = anchorId;
 	}
-	ToolBar_openList(document.getElementById(toolbar.id + '_MenuList' + group), document.getElementById(itemId), nested);
+	ToolBar_openList(document.getElementById(toolbar + '_MenuList' + group), document.getElementById(itemId), nested);
 }
 
 function ToolBarMenuItem_mouseout(itemId, parentGroup, toolbar, group)
@@ -56,7 +56,7 @@ function ToolBarMenu_mouseover(list, parentItemId, parentGroupId)
 	clearTimeout(ToolBar_timer);
 	var target = window.event.target;
 	for (var level = 0; level < ToolBar_lists.length; level++)
-		if (ToolBar_lists[level].list == list)
+		if (ToolBar_lists[level].list.id == list)
 		{
 			var deeper = ToolBar_lists[level + 1];
 			if (deeper && !deeper.item.contains(target))

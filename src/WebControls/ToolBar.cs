@@ -77,9 +77,9 @@ namespace CydeZo.Web.UI.WebControls
         public ToolBar()
         {
             _EnableState = true; //enable state by default
-            _ImagePath = String.Intern("");
+            _ImagePath = "";
             _Items = new MenuItemCollection(this);
-            ExtName = String.Intern(".gif");
+            ExtName = ".gif";
             MenuIconCounter = 0;
             MenuItemCounter = 0;
             MenuGroupCounter = 0;
@@ -97,7 +97,7 @@ namespace CydeZo.Web.UI.WebControls
             }
             set
             {
-                _ImagePath = String.Intern("Design/WebControls/ToolBar/") + value + @"/";
+                _ImagePath = "Design/WebControls/ToolBar/" + value + @"/";
             }
         }
 
@@ -126,14 +126,14 @@ namespace CydeZo.Web.UI.WebControls
             set
             {
                 // a supported data source is either an XML file or an XML object already in memory
-                if (((value is string) || (value is XmlDocument)))
+                if (value is string || value is XmlDocument)
                 {
                     _dataSource = value;
 
                 }
                 else
                 {
-                    throw new ArgumentException(String.Intern("datasource must be an instance of a known type (for example xmldocument or string"));
+                    throw new ArgumentException("datasource must be an instance of a known type (for example xmldocument or string");
                 }
             }
         }
@@ -154,18 +154,18 @@ namespace CydeZo.Web.UI.WebControls
             base.OnDataBinding(e);
             XmlDocument configData = new XmlDocument();
             configData.XmlResolver = null;
-            if ((DataSource is string))
+            if (DataSource is string)
             {
-                configData.Load((string)(DataSource));
+                configData.Load((string)DataSource);
 
             }
-            else if ((DataSource is XmlDocument))
+            else if (DataSource is XmlDocument)
             {
-                configData = (XmlDocument)(DataSource);
+                configData = (XmlDocument)DataSource;
             }
             else
             {
-                throw new ArgumentException(String.Intern("Datasource must be either an XML file or an in memory xmldocument"));
+                throw new ArgumentException("Datasource must be either an XML file or an in memory xmldocument");
             }
             //locate the control properties and pass them to LoadControlConfig for loading
             XmlNode confignode = configData.SelectSingleNode("/toolbar/control");
@@ -182,7 +182,7 @@ namespace CydeZo.Web.UI.WebControls
             for (int i = 0; i < ConfigNode.Attributes.Count; i++)
             {
 
-                switch ((ConfigNode.Attributes[i].Name))
+                switch (ConfigNode.Attributes[i].Name)
                 {
                     case "imagepath":
                         ImagePath = ConfigNode.Attributes[i].Value;
@@ -288,9 +288,7 @@ namespace CydeZo.Web.UI.WebControls
                     }
                 }
                 //调整菜单项的宽度
-                Unit whatsSize = Width;
-                double size = whatsSize.Value;
-                if ((size.ToString() != "0"))
+                if (Width.Value.ToString() != "0")
                 {
                     TableCell TransparentCell = new TableCell();
                     TransparentCell.Attributes.Add("class", "menuImageCell");
@@ -308,7 +306,7 @@ namespace CydeZo.Web.UI.WebControls
 
         protected override void AddParsedSubObject(Object pObj)
         {
-            if ((pObj is MenuItem))
+            if (pObj is MenuItem)
             {
                 Items.Add((MenuItem)pObj);
             }
@@ -579,15 +577,13 @@ namespace CydeZo.Web.UI.WebControls
         {
             if (_strKeyScripts.Length > 0)
             {
-                char[] endPat = new Char[1];
-                endPat[0] = ',';
-                pOutPut.Write(String.Intern("<script language='javascript'>\n"));
-                pOutPut.Write(String.Intern("(window.keyShorts = window.keyShorts || []).push(function(e){") + _strKeyScripts.ToString().TrimEnd(endPat) + "});\n");
-                pOutPut.Write(String.Intern("</script>\n"));
+                pOutPut.Write("<script language='javascript'>\n");
+                pOutPut.Write("(window.keyShorts = window.keyShorts || []).push(function(e){" + _strKeyScripts.ToString().TrimEnd(',') + "});\n");
+                pOutPut.Write("</script>\n");
 
-                if (!Page.IsStartupScriptRegistered(String.Intern("toolbarkey")))
+                if (!Page.IsStartupScriptRegistered("toolbarkey"))
                 {
-                    Page.RegisterStartupScript(String.Intern("toolbarkey"), String.Intern("<script language=\"javaScript\" src=\"Design/WebControls/ToolBar/js/toolbarkey.js\"></script>"));
+                    Page.RegisterStartupScript("toolbarkey", "<script language=\"javaScript\" src=\"Design/WebControls/ToolBar/js/toolbarkey.js\"></script>");
                 }
             }
         }
@@ -615,17 +611,17 @@ namespace CydeZo.Web.UI.WebControls
             pOutPut.Write("</div>\n");
             //创建快捷键
             CreateKeyShortScript(pOutPut);
-            pOutPut.Write(String.Intern("<script language='javascript' src='Design/WebControls/ToolBar/js/toolbarmenu2.js'></script>"));
+            pOutPut.Write("<script language='javascript' src='Design/WebControls/ToolBar/js/toolbarmenu2.js'></script>");
         }
 
         protected override void LoadViewState(object State)
         {
             Pair p;
-            if ((State != null))
+            if (State != null)
             {
-                p = (Pair)(State);
+                p = (Pair)State;
                 base.LoadViewState(p.First);
-                LoadMenuConfig((string)(p.Second));
+                LoadMenuConfig((string)p.Second);
             }
         }
         /// <summary>
@@ -653,12 +649,12 @@ namespace CydeZo.Web.UI.WebControls
             MenuItemCollection objList = Items;
             MenuItem lastobj = null;
             //walk doucment
-            while ((reader.Read()))
+            while (reader.Read())
             {
                 //只解析menuitem对象的标签
-                if (reader.Name.Equals(String.Intern("menuitem")))
+                if (reader.Name.Equals("menuitem"))
                 {
-                    if ((reader.NodeType.ToString() == @"EndElement"))
+                    if (reader.NodeType == XmlNodeType.EndElement)
                     {
                         //删除父节点
                         if (lastobj != null)
@@ -672,7 +668,7 @@ namespace CydeZo.Web.UI.WebControls
                         MenuItem newobj = new MenuItem();
                         newobj.Parent = lastobj;
                         LoadMenuItemConfig(newobj, reader);
-                        objList = (lastobj != null ? lastobj.SubItems : Items);
+                        objList = lastobj != null ? lastobj.SubItems : Items;
                         //加载菜单项
                         objList.Add(newobj);
                         //最后使用的对象
@@ -725,8 +721,8 @@ namespace CydeZo.Web.UI.WebControls
             {
                 obj.KeyboardShortCut = reader.GetAttribute("keyboardshortcut");
             }
-            obj.Disable = !((reader.GetAttribute("Disable") == null));
-            obj.Visable = ((reader.GetAttribute("Visable") == null));
+            obj.Disable = reader.GetAttribute("Disable") != null;
+            obj.Visable = reader.GetAttribute("Visable") == null;
         }
 
         /// <summary>
@@ -735,7 +731,7 @@ namespace CydeZo.Web.UI.WebControls
         /// <returns></returns>
         protected override object SaveViewState()
         {
-            if (((EnableViewState)))
+            if (EnableViewState)
             {
                 //we persist everything as xml
                 return new Pair(base.SaveViewState(), grabXmlForMenus());
@@ -763,7 +759,7 @@ namespace CydeZo.Web.UI.WebControls
             foreach (MenuItem item in menuItems)
             {
                 XmlElement node = doc.CreateElement("menuitem");
-                (parentNode).AppendChild(grabMenuAttributes(item, node));
+                parentNode.AppendChild(grabMenuAttributes(item, node));
                 if (item.SubItems.Count > 0)
                 {
                     grabNodesRecursively(item.SubItems, doc, node);
@@ -806,7 +802,7 @@ namespace CydeZo.Web.UI.WebControls
             {
                 xmlitem.SetAttribute("Disable", "disabled");
             }
-            if (!(item.Visable))
+            if (!item.Visable)
             {
                 xmlitem.SetAttribute("Visable", "Invisable");
             }

@@ -172,16 +172,16 @@ namespace CydeZo.Web.UI.WebControls
 		/// </summary>
 		protected internal override  void CreateMenu()
 		{
-			string tempGroupID;
+			string GroupID;
 			Table MenuTable;
 			TableRow MenuRow;
-			MenuItem temp;
+			MenuItem CurrentItem;
 			string LabelCSS;
 			string TableCurrsorADD;
 			if (Visible)
 			{
 				//初始化变量
-				tempGroupID =  ClientID + "_MSMenu_" + MenuGroupCounter;
+				GroupID =  ClientID + "_MSMenu_" + MenuGroupCounter;
 				MenuTable = new Table();
 				this.Controls.Add(MenuTable);
 				//attribute
@@ -192,9 +192,9 @@ namespace CydeZo.Web.UI.WebControls
 				MenuTable.CellSpacing = 1 ;
 				MenuTable.CssClass ="MSMenu";
 				MenuTable.Attributes.Add("style",CydeZoWebControl.GetControlStyle(this.Width,this.Style));
-				MenuTable.Attributes.Add("menuID" , tempGroupID );
+				MenuTable.Attributes.Add("menuID" , GroupID );
                 MenuTable.Attributes.Add("onmousemove" ,
-                                        @"MSMenu_checkMenuObject('" + tempGroupID +"')");
+                                        @"MSMenu_checkMenuObject('" + GroupID +"')");
 				//创建菜单类第一行、第一列
 				MenuRow = new TableRow();
 				MenuTable.Rows.Add(MenuRow);
@@ -204,12 +204,12 @@ namespace CydeZo.Web.UI.WebControls
 					//检查是否有条目被标记为不可见，如果出现则不生成不可见条目对应的div
 					if (this.Items[i].Visable)
 					{
-						temp = this.Items[i];
-						string ColumnCount = this.ClientID + "_MSMenu_" + 
+						CurrentItem = this.Items[i];
+						string ColumnName = this.ClientID + "_MSMenu_" + 
 							this.MenuItemCounter ;
 						LabelCSS ="Label";
 						TableCurrsorADD = "";
-						if (temp.Disable == true)
+						if (CurrentItem.Disable == true)
 						{
 							LabelCSS = "LabelDISABLE";
 							TableCurrsorADD = "cursor:default";
@@ -221,51 +221,50 @@ namespace CydeZo.Web.UI.WebControls
 						tempcell.Wrap = false;
 						tempcell.Text = Items[i].Label ;
 						tempcell.CssClass = LabelCSS;
-						tempcell.Attributes.Add("ColumnName",ColumnCount);
+						tempcell.Attributes.Add("ColumnName",ColumnName);
 						MenuRow.Cells.Add(tempcell);
 
 						//计算菜单条目行、列、计数器的加1计数
 						this.MenuItemCounter ++;
-						if ( temp.HaveSubMenu & temp.Disable == false )//如果菜单条目包含子条目
+						if ( CurrentItem.HaveSubMenu & CurrentItem.Disable == false )//如果菜单条目包含子条目
 						{
 							//绑定并组织菜单项单条目对应列的相关属性
 							//onmouseover
 							tempcell.Attributes.Add("onmouseover",
-								@"MSMenu_config('"+ColumnCount+"','"+LabelCSS+"','LabelOnSubMenuSHOWGATE');"+
-								@"MSMenu_setOwnerItem('"+ColumnCount+"');"+
-								@"MSMenu_openSubOwnerCloseNotOwner(event,'"+tempGroupID+"');"+
+								@"MSMenu_config('"+ColumnName+"','"+LabelCSS+"','LabelOnSubMenuSHOWGATE');"+
+								@"MSMenu_setOwnerItem('"+ColumnName+"');"+
+								@"MSMenu_openSubOwnerCloseNotOwner(event,'"+GroupID+"');"+
 								@"document.getElementById('"+ClientID+"').ColumnUpHighlight(this,"+
 								(MenuGroupCounter+1)+");");
 
 							//mouseout
 							tempcell.Attributes.Add("onmouseout",
-								@"MSMenu_config('"+ColumnCount+"','Label','"+TableCurrsorADD+"');");
+								@"MSMenu_config('"+ColumnName+"','Label','"+TableCurrsorADD+"');");
 
 							//绑定菜单条目单条目出现条目时，为其所在的条目菜单载入动态生成的条目列表
 							tempcell.Attributes.Add("onclick",
-								@"MSMenu_setOwnerItem('"+ColumnCount+"');MSMenu_loadGroup('"+ColumnCount+"','"+
+								@"MSMenu_setOwnerItem('"+ColumnName+"');MSMenu_loadGroup('"+ColumnName+"','"+
 								ClientID+"',"+(MenuGroupCounter+1)+",MSMenu_mOwner().item)");
 
 							//创建有子条目的条目的动态菜单的主体——菜单条目的菜单项
-							BuildGroupMenuHtml(temp,tempGroupID,ColumnCount);
+							BuildGroupMenuHtml(CurrentItem,GroupID,ColumnName);
 						}
-						else if (temp.Disable == false)
+						else if (CurrentItem.Disable == false)
 						{
 							//绑定并组织菜单条目列的点击事件
-							tempcell.Attributes.Add("onclick",this.Page.GetPostBackClientEvent(this,temp.ID));
+							tempcell.Attributes.Add("onclick",this.Page.GetPostBackClientEvent(this,CurrentItem.ID));
 							//mouseover
-							tempcell.Attributes.Add("onmouseover",@"MSMenu_config('"+ColumnCount+"','"+LabelCSS+
+							tempcell.Attributes.Add("onmouseover",@"MSMenu_config('"+ColumnName+"','"+LabelCSS+
 								"','"+TableCurrsorADD+"');MSMenu_closeAllSubMenuGroup();");
 							//mouseout
 							tempcell.Attributes.Add("onmouseout",
-								@"MSMenu_config('"+ColumnCount+"','Label','"+TableCurrsorADD+"');");
+								@"MSMenu_config('"+ColumnName+"','Label','"+TableCurrsorADD+"');");
 						}
 						//释放相关控件
 						tempcell.Dispose();
 					}
 				}
-				Unit wd = this.Width;
-				if (wd.Value.ToString() != "0" )
+				if (this.Width.Value.ToString() != "0" )
 				{
 					//创建菜单类最后透明的一列
 					TableCell TEND = new TableCell();
@@ -375,11 +374,9 @@ namespace CydeZo.Web.UI.WebControls
         {
             if (KeyShortCallNames.Length > 0)
             {
-                char[] TrimChars = new char[]{','};//temp variable
-
                 pOutPut.Write("<script language='JavaScript' for='window'>");
                 pOutPut.Write("function execCall_" + KeyShortCallNames + "(e){" + _strKeyScripts.ToString() + "}");
-                pOutPut.Write("document.onkeydown = execCall_" + KeyShortCallNames.ToString().TrimEnd(TrimChars) + ";");
+                pOutPut.Write("document.onkeydown = execCall_" + KeyShortCallNames.TrimEnd(',') + ";");
                 pOutPut.Write("</script>");
                 if (!this.Page.IsStartupScriptRegistered("KeyDown"))
                 {

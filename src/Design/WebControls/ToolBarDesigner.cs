@@ -8,7 +8,7 @@ using CydeZo.Web.UI.WebControls;
 
 namespace CydeZo.Web.UI.Design.WebControls
 {
-	#region MenuDesigner
+	#region ToolBarDesigner
 
 	public class ToolBarDesigner : System.Web.UI.Design.ControlDesigner
 	{
